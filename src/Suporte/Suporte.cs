@@ -10,6 +10,7 @@ using System.Security.Principal;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using System.Windows.Forms;
+using A;
 
 namespace Suporte
 {
@@ -26,8 +27,8 @@ namespace Suporte
 
         private Process processoValmelor;
 
-        private GerenciadorDownload gerenciadorRustDesk;
-        private GerenciadorDownload gerenciadorUltraVNC;
+        private ZipDownloader gerenciadorRustDesk;
+        private ZipDownloader gerenciadorUltraVNC;
         private bool podeFechar = false;
         private bool suporteIniciado = false;
 
@@ -295,7 +296,7 @@ namespace Suporte
                 {
                     await Task.Delay(1000);
                 }
-                if (gerenciadorUltraVNC != null && gerenciadorUltraVNC.VerificarArquivo(out mensagem))
+                if (gerenciadorUltraVNC != null && gerenciadorUltraVNC.TryVerifyIntegrity(out mensagem))
                 {
                     valido = true;
                 }
@@ -327,11 +328,11 @@ namespace Suporte
         {
             if (gerenciadorUltraVNC == null)
             {
-                gerenciadorUltraVNC = new GerenciadorDownload(urlUltraVNC, hashUltraVNC, arquivoZipUltraVNC);
+                gerenciadorUltraVNC = new ZipDownloader(urlUltraVNC, hashUltraVNC, arquivoZipUltraVNC);
             }
             // Only one download per manager at a time. A repeated request while one is running
             // just updates the status.
-            if (gerenciadorUltraVNC.EmAndamento)
+            if (gerenciadorUltraVNC.IsDownloading)
             {
                 lblstatus.Text = "Download do UltraVNC em andamento...";
                 return;
@@ -341,7 +342,7 @@ namespace Suporte
             string mensagem;
             // A valid zip already on disk is reused. A hash or extraction failure falls through to
             // a new download, with the reason shown in the status.
-            if (gerenciadorUltraVNC.VerificarArquivo(out mensagem))
+            if (gerenciadorUltraVNC.TryVerifyIntegrity(out mensagem))
             {
                 if (ExtrairUltraVNC())
                 {
@@ -365,7 +366,7 @@ namespace Suporte
             string texto = string.IsNullOrEmpty(motivo) ? "Baixando UltraVNC..." : "Baixando UltraVNC (" + motivo + ")";
             lblstatus.Text = texto;
             this.Refresh();
-            gerenciadorUltraVNC.IniciarDownload(new DownloadProgressChangedEventHandler(DownloadUltraVNC_Progresso), new AsyncCompletedEventHandler(DownloadUltraVNC_Concluido));
+            gerenciadorUltraVNC.BaixarArquivo(new DownloadProgressChangedEventHandler(DownloadUltraVNC_Progresso), new AsyncCompletedEventHandler(DownloadUltraVNC_Concluido));
         }
 
         private bool ExtrairUltraVNC()
@@ -391,7 +392,7 @@ namespace Suporte
             }
             catch (Exception ex)
             {
-                trace.writeExceptionTrace(ex);
+                LogExcecao.Registrar(ex);
                 return false;
             }
         }
@@ -424,10 +425,10 @@ namespace Suporte
                 // A failed or cancelled download can still leave a complete file from an earlier
                 // run. If it exists, is non-empty and passes the hash check, it is accepted and
                 // the error is not shown.
-                if (gerenciadorRustDesk != null && gerenciadorRustDesk.ArquivoExiste() && gerenciadorRustDesk.TamanhoArquivo() > 0L)
+                if (gerenciadorRustDesk != null && gerenciadorRustDesk.LocalFileExists() && gerenciadorRustDesk.GetLocalFileSize() > 0L)
                 {
                     await Task.Delay(500);
-                    if (gerenciadorRustDesk.VerificarArquivo(out mensagem))
+                    if (gerenciadorRustDesk.TryVerifyIntegrity(out mensagem))
                     {
                         rustDeskAusente = false;
                         btnTecnico.Enabled = true;
@@ -438,11 +439,11 @@ namespace Suporte
                 string erro = e.Error != null ? e.Error.Message : "Download cancelado";
                 // A cancellation is given a second chance: any existing file, even a zero-length
                 // one, is re-verified after 1 s before the failure is reported.
-                if (e.Cancelled && gerenciadorRustDesk != null && gerenciadorRustDesk.ArquivoExiste())
+                if (e.Cancelled && gerenciadorRustDesk != null && gerenciadorRustDesk.LocalFileExists())
                 {
                     lblstatus.Text = "Verificando arquivo existente...";
                     await Task.Delay(1000);
-                    if (gerenciadorRustDesk.VerificarArquivo(out mensagem))
+                    if (gerenciadorRustDesk.TryVerifyIntegrity(out mensagem))
                     {
                         rustDeskAusente = false;
                         btnTecnico.Enabled = true;
@@ -468,7 +469,7 @@ namespace Suporte
                 {
                     await Task.Delay(1000);
                 }
-                if (gerenciadorRustDesk != null && gerenciadorRustDesk.VerificarArquivo(out mensagem))
+                if (gerenciadorRustDesk != null && gerenciadorRustDesk.TryVerifyIntegrity(out mensagem))
                 {
                     valido = true;
                 }
@@ -495,18 +496,18 @@ namespace Suporte
             }
             if (gerenciadorRustDesk == null)
             {
-                gerenciadorRustDesk = new GerenciadorDownload(urlRustDesk, hashRustDesk, caminhoArquivoValmelor);
+                gerenciadorRustDesk = new ZipDownloader(urlRustDesk, hashRustDesk, caminhoArquivoValmelor);
             }
-            if (gerenciadorRustDesk.EmAndamento)
+            if (gerenciadorRustDesk.IsDownloading)
             {
                 lblstatus.Text = "Download do aplicativo de suporte em andamento...";
                 return;
             }
             // Decided before verification so the status text can tell a first download apart from
             // a replacement of a file that failed its check.
-            rustDeskAusente = !gerenciadorRustDesk.ArquivoExiste();
+            rustDeskAusente = !gerenciadorRustDesk.LocalFileExists();
             string mensagem;
-            if (gerenciadorRustDesk.VerificarArquivo(out mensagem))
+            if (gerenciadorRustDesk.TryVerifyIntegrity(out mensagem))
             {
                 btnTecnico.Enabled = true;
                 barraProgresso.Visible = false;
@@ -536,13 +537,13 @@ namespace Suporte
             }
             lblstatus.Text = texto;
             this.Refresh();
-            gerenciadorRustDesk.IniciarDownload(new DownloadProgressChangedEventHandler(DownloadRustDesk_Progresso), new AsyncCompletedEventHandler(DownloadRustDesk_Concluido));
+            gerenciadorRustDesk.BaixarArquivo(new DownloadProgressChangedEventHandler(DownloadRustDesk_Progresso), new AsyncCompletedEventHandler(DownloadRustDesk_Concluido));
         }
 
         private void IniciaStunnel()
         {
-            gerenciadorRustDesk = new GerenciadorDownload(urlRustDesk, hashRustDesk, caminhoArquivoValmelor);
-            gerenciadorUltraVNC = new GerenciadorDownload(urlUltraVNC, hashUltraVNC, arquivoZipUltraVNC);
+            gerenciadorRustDesk = new ZipDownloader(urlRustDesk, hashRustDesk, caminhoArquivoValmelor);
+            gerenciadorUltraVNC = new ZipDownloader(urlUltraVNC, hashUltraVNC, arquivoZipUltraVNC);
         }
         #endregion
 
@@ -612,7 +613,7 @@ namespace Suporte
             }
             catch (Exception ex)
             {
-                trace.writeExceptionTrace(ex);
+                LogExcecao.Registrar(ex);
             }
         }
 
@@ -881,7 +882,7 @@ namespace Suporte
             }
             catch (Exception ex)
             {
-                trace.writeExceptionTrace(ex);
+                LogExcecao.Registrar(ex);
                 System.Windows.Forms.Timer t1 = sender as System.Windows.Forms.Timer;
                 if (t1 != null)
                 {
@@ -924,7 +925,7 @@ namespace Suporte
             }
             catch (Exception ex)
             {
-                trace.writeExceptionTrace(ex);
+                LogExcecao.Registrar(ex);
                 System.Windows.Forms.Timer t = sender as System.Windows.Forms.Timer;
                 if (t != null)
                 {
@@ -949,7 +950,7 @@ namespace Suporte
             }
             catch (Exception ex)
             {
-                trace.writeExceptionTrace(ex);
+                LogExcecao.Registrar(ex);
             }
 
             // When the lookup throws or returns null, the evaluation tab and the finish button
@@ -988,7 +989,7 @@ namespace Suporte
             }
             catch (Exception ex)
             {
-                trace.writeExceptionTrace(ex);
+                LogExcecao.Registrar(ex);
             }
 
             if (dados != null)
@@ -1060,7 +1061,7 @@ namespace Suporte
                 }
                 catch (Exception ex)
                 {
-                    trace.writeExceptionTrace(ex);
+                    LogExcecao.Registrar(ex);
                 }
             }
             if (!avaliado)
@@ -1082,12 +1083,12 @@ namespace Suporte
                     // Any running download is cancelled before disposal, so its completed handler
                     // does not act on a closing form. The field is then cleared even if either
                     // call throws.
-                    gerenciadorUltraVNC.Cancelar();
+                    gerenciadorUltraVNC.CancelarDownload();
                     gerenciadorUltraVNC.Dispose();
                 }
                 catch (Exception ex)
                 {
-                    trace.writeExceptionTrace(ex);
+                    LogExcecao.Registrar(ex);
                 }
                 gerenciadorUltraVNC = null;
             }
@@ -1095,12 +1096,12 @@ namespace Suporte
             {
                 try
                 {
-                    gerenciadorRustDesk.Cancelar();
+                    gerenciadorRustDesk.CancelarDownload();
                     gerenciadorRustDesk.Dispose();
                 }
                 catch (Exception ex)
                 {
-                    trace.writeExceptionTrace(ex);
+                    LogExcecao.Registrar(ex);
                 }
                 gerenciadorRustDesk = null;
             }
@@ -1188,7 +1189,7 @@ namespace Suporte
             }
             catch (Exception ex)
             {
-                trace.writeExceptionTrace(ex);
+                LogExcecao.Registrar(ex);
             }
 
             if (dados != null)
@@ -1298,7 +1299,7 @@ namespace Suporte
                 }
                 catch (Exception ex)
                 {
-                    trace.writeExceptionTrace(ex);
+                    LogExcecao.Registrar(ex);
                     // Any failure while fetching the address falls back to this fixed host, so
                     // enderecoServidor is never left empty on this path.
                     enderecoServidor = "203.0.113.10";
@@ -1308,7 +1309,7 @@ namespace Suporte
             webServico.Url = url;
             this.Refresh();
             // This is the second RustDesk check after the one in FormSuporte_Load. If the first
-            // download is still running, the EmAndamento test turns this into a status message
+            // download is still running, the IsDownloading test turns this into a status message
             // only.
             CarregarRustDesk();
         }
@@ -1362,7 +1363,7 @@ namespace Suporte
                 }
                 catch (Exception ex)
                 {
-                    trace.writeExceptionTrace(ex);
+                    LogExcecao.Registrar(ex);
                 }
             }
             EncerrarSuporte();
@@ -1406,7 +1407,7 @@ namespace Suporte
             }
             catch (Exception ex)
             {
-                trace.writeExceptionTrace(ex);
+                LogExcecao.Registrar(ex);
             }
         }
 
@@ -1525,7 +1526,7 @@ namespace Suporte
             }
             catch (Exception ex)
             {
-                trace.writeExceptionTrace(ex);
+                LogExcecao.Registrar(ex);
             }
         }
 
@@ -1562,7 +1563,7 @@ namespace Suporte
             }
             catch (Exception ex)
             {
-                trace.writeExceptionTrace(ex);
+                LogExcecao.Registrar(ex);
             }
         }
 
@@ -1605,7 +1606,7 @@ namespace Suporte
             }
             catch (Exception ex)
             {
-                trace.writeExceptionTrace(ex);
+                LogExcecao.Registrar(ex);
             }
         }
 
