@@ -26,6 +26,7 @@ fi
 cert-sync --quiet --user bin/certificado.pem
 grep -q "config.suporte.example" /etc/hosts || echo "127.0.0.1 config.suporte.example downloads.suporte.example" >> /etc/hosts
 
+[ -f bin/servidor.pid ] && kill "$(cat bin/servidor.pid)" 2>/dev/null && sleep 1 || true
 nohup mono bin/Servidor.exe bin/dados bin/certificado.pfx > bin/servidor.log 2>&1 &
 echo $! > bin/servidor.pid
 sleep 2

@@ -1,24 +1,18 @@
 // Substituto do RustDesk (servido como FenmeVik.exe) e do servidor UltraVNC (winvnc.exe) nesta
 // máquina: anota como foi iniciado (argumentos e pasta de trabalho) em <nome>.log, ao lado do
-// .exe, e fica em execução até ser morto. Sob Mono um .exe gerenciado se chama "mono-sgen"; para
-// que Process.GetProcessesByName("<nome>") o encontre, copia /bin/sleep para o arquivo <nome> e
-// troca de imagem com execv (mesmo pid).
+// .exe, e deixa em execução, até ser morto, um processo chamado <nome>. Sob Mono um .exe
+// gerenciado se chama "mono-sgen", e o processo que o pai iniciou é visto por ele com o caminho
+// inteiro; por isso copia /bin/sleep para o arquivo <nome>, inicia essa cópia e termina.
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Reflection;
-using System.Runtime.InteropServices;
 
 namespace FerramentaRemota
 {
     internal static class Program
     {
-        [DllImport("libc", SetLastError = true)]
-        private static extern int execv(string caminho, string[] argumentos);
-
-        [DllImport("libc", SetLastError = true)]
-        private static extern int chmod(string caminho, int modo);
-
-        private static int Main(string[] args)
+        private static void Main(string[] args)
         {
             string exe = Assembly.GetExecutingAssembly().Location;
             string nome = Path.GetFileNameWithoutExtension(exe);
@@ -29,10 +23,7 @@ namespace FerramentaRemota
             string imagem = Path.Combine(pasta, nome);
             File.Delete(imagem);
             File.Copy("/bin/sleep", imagem);
-            chmod(imagem, Convert.ToInt32("755", 8));
-            execv(imagem, new string[] { nome, "infinity", null });
-            Console.Error.WriteLine("execv falhou: " + Marshal.GetLastWin32Error());
-            return 1;
+            Process.Start(new ProcessStartInfo(imagem, "infinity") { UseShellExecute = false });
         }
     }
 }
