@@ -160,7 +160,7 @@ namespace Suporte.Tests
         }
 
         [Fact]
-        public void ConectarUltraVNCComCodigoValidoEFinalizar()
+        public void ConectarUltraVNCComTecnicoDaListaEFinalizar()
         {
             string pasta = NovaPasta();
             CopiarFerramenta(pasta, "winvnc.exe");
@@ -173,10 +173,13 @@ namespace Suporte.Tests
                 Assert.False((bool)Chamar(janela, "ValidarInfoOperador"));
                 Assert.False(File.Exists(Path.Combine(pasta, "winvnc.log")));
 
-                Controle<TextBox>(janela, "txb_CodigoTecnico").Text = "5901";
+                // Sem código digitado vale o Codigo do técnico escolhido na lista
+                Controle<TextBox>(janela, "txb_CodigoTecnico").Text = "";
+                Chamar(janela, "carregarListadeTecnicos");
+                Controle<ListBox>(janela, "grid_MinhaRede").SelectedIndex = 1;
                 Assert.True((bool)Chamar(janela, "ValidarInfoOperador"));
                 Assert.True(Esperar(() => RustDesk.ProcessoEstaRodando("winvnc")));
-                Assert.Contains("argumentos=-connect localhost::5901 -run pasta=" + pasta, File.ReadAllText(Path.Combine(pasta, "winvnc.log")));
+                Assert.Contains("argumentos=-connect localhost::5902 -run pasta=" + pasta, File.ReadAllText(Path.Combine(pasta, "winvnc.log")));
                 Assert.True(File.Exists(Path.Combine(pasta, "suporte.tsgk")));
 
                 PreencherChamado("1133334444", "ana");

@@ -701,7 +701,7 @@ namespace Suporte
             {
                 // With no typed code, the selected list item's Codigo column (ValueMember) is
                 // used. A typed code always takes precedence over the list selection.
-                parametro = grid_MinhaRede.GetItemText(grid_MinhaRede.SelectedValue);
+                parametro = Convert.ToString(grid_MinhaRede.SelectedValue);
             }
             else
             {
