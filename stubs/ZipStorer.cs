@@ -16,8 +16,8 @@ namespace System.IO.Compression
 
         public static ZipStorer Open(string caminho, FileAccess acesso)
         {
-            ZipArchiveMode modo = acesso == FileAccess.Read ? ZipArchiveMode.Read : ZipArchiveMode.Update;
-            return new ZipStorer { arquivo = ZipFile.Open(caminho, modo) };
+            // Extrair só lê o zip
+            return new ZipStorer { arquivo = ZipFile.Open(caminho, ZipArchiveMode.Read) };
         }
 
         public List<ZipFileEntry> ReadCentralDir()

@@ -167,7 +167,7 @@ namespace Servidor
                     resultado = Criptografar(Chamado(ChaveDoChamado(p("chamado"))));
                     break;
                 case "ListarTodosTecnicos":
-                    resultado = Criptografar(p("chave") == File.ReadAllText(Path.Combine(pastaDados, "chave.txt")).Trim() ? Tecnicos() : null);
+                    resultado = Criptografar(p("chave") == File.ReadAllText(Path.Combine(pastaDados, "chave.txt")).Trim() ? Ler("tecnicos.csv", ',') : null);
                     break;
                 case "AvaliarChamado":
                     resultado = (Chamado(ChaveDoChamado(p("chamado"))) != null).ToString().ToLowerInvariant();
@@ -220,11 +220,6 @@ namespace Servidor
             resposta.ImportRow(encontrado);
             resposta.Columns.Remove("Id");
             return resposta;
-        }
-
-        private DataTable Tecnicos()
-        {
-            return Ler("tecnicos.csv", ',');
         }
 
         private DataTable Ler(string nome, char separador)
