@@ -236,7 +236,11 @@ namespace A
 
         private void OnDownloadFileCompleted(object sender, AsyncCompletedEventArgs e)
         {
-            DisposeWebClient();
+            // Só o download atual libera o cliente; o aviso de um cliente já cancelado chega depois
+            if (ReferenceEquals(sender, webClient))
+            {
+                DisposeWebClient();
+            }
         }
 
         private void DisposeWebClient()
