@@ -125,6 +125,7 @@ namespace Suporte.Tests
             Assert.False(RustDesk.Executar(Path.Combine(pasta, "FenmeVik.exe")));
             Assert.False(UltraVNC.Conectar(pasta, "localhost", "5901"));
             Assert.False(UltraVNC.Fechar(pasta));
+            Assert.False(Extrair.Recurso("A.repo.ausente", Path.Combine(pasta, "ausente.tsgk")));
         }
     }
 }

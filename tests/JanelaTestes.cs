@@ -126,6 +126,12 @@ namespace Suporte.Tests
                 Assert.Contains("resolvido=false notaAplicativo=0 notaTecnico=0", logServidor.ToString());
                 Assert.Contains("observacao=Técnico não ligou", logServidor.ToString());
                 Assert.Single(dialogos.Titulos);
+
+                // Serviço fora do ar no "Sim": a avaliação não vale como registrada e a janela segue
+                servidor.Parar();
+                Controle<RadioButton>(janela, "rbtnSim").Checked = true;
+                Assert.False((bool)Chamar(janela, "IncluirAvaliacaoDoAtendimento"));
+                Assert.Equal("Suporte Valmelor", dialogos.Titulos.Last());
             }
         }
 
@@ -157,6 +163,16 @@ namespace Suporte.Tests
             }
             Assert.Equal("tabAvaliacao", Controle<TabControl>(janela, "tabControlGeral").SelectedTab.Name);
             Assert.Equal("Desconectado aguardando avaliação do operador", Campo<ToolStripStatusLabel>(janela, "lblstatus").Text);
+
+            // Avaliar e pedir novo atendimento no modo padrão inicia o aplicativo de novo
+            PreencherChamado("1133334444", "ana");
+            Controle<RatingControls.StarRatingControl>(janela, "cbxAvalTel").SelectedStar = 4;
+            using (FechaDialogos dialogos = new FechaDialogos())
+            {
+                Chamar(janela, "Avaliacao_Click", null, EventArgs.Empty);
+                Assert.DoesNotContain("Problema identificado", dialogos.Titulos);
+            }
+            Assert.True(Esperar(() => RustDesk.ProcessoEstaRodando("FenmeVik")));
         }
 
         [Fact]

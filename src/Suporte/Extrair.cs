@@ -19,9 +19,11 @@ namespace Suporte
                     recurso.CopyTo(destino);
                 }
             }
-            catch
+            catch (Exception ex)
             {
-                // Falha na leitura ou escrita
+                // Falha na leitura ou escrita: o arquivo vazio ou parcial não vale como cópia
+                LogExcecao.Registrar(ex);
+                return false;
             }
 
             return File.Exists(fileName);
@@ -31,16 +33,22 @@ namespace Suporte
         {
             ZipStorer zip = ZipStorer.Open(zipFile, FileAccess.Read);
 
-            string pastaBase = Path.GetFullPath(folderPath + "/");
+            try
+            {
+                string pastaBase = Path.GetFullPath(folderPath + "/");
 
-            List<ZipStorer.ZipFileEntry> dir = zip.ReadCentralDir();
-            foreach (ZipStorer.ZipFileEntry entry in dir) {
-                string destino = Path.GetFullPath(folderPath + "/" + entry.FilenameInZip);
-                if (!destino.StartsWith(pastaBase, StringComparison.OrdinalIgnoreCase))
-                    continue;
-                zip.ExtractFile(entry, destino);
+                List<ZipStorer.ZipFileEntry> dir = zip.ReadCentralDir();
+                foreach (ZipStorer.ZipFileEntry entry in dir) {
+                    string destino = Path.GetFullPath(folderPath + "/" + entry.FilenameInZip);
+                    if (!destino.StartsWith(pastaBase, StringComparison.OrdinalIgnoreCase))
+                        continue;
+                    zip.ExtractFile(entry, destino);
+                }
             }
-            zip.Close();
+            finally
+            {
+                zip.Close();
+            }
         }
 
     }

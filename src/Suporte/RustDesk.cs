@@ -16,12 +16,14 @@ namespace Suporte
             {
                 if (File.Exists(sArquivoRustDesk))
                 {
-                    Process process = Process.Start(new ProcessStartInfo
+                    using (Process process = Process.Start(new ProcessStartInfo
                     {
                         FileName = sArquivoRustDesk,
                         WorkingDirectory = Path.GetDirectoryName(sArquivoRustDesk)
-                    });
-                    sucesso = process != null;
+                    }))
+                    {
+                        sucesso = process != null;
+                    }
                 }
             }
             catch (Win32Exception ex)

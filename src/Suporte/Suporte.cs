@@ -694,6 +694,7 @@ namespace Suporte
             Confirmacao confirma = new Confirmacao();
 
             DialogResult result = confirma.ShowDialog();
+            confirma.Dispose();
 
             string parametro = "";
 
@@ -799,6 +800,7 @@ namespace Suporte
             }
             Confirmacao confirma = new Confirmacao();
             DialogResult result = confirma.ShowDialog();
+            confirma.Dispose();
 
             // Only existence is checked here. The hash was verified when the file was downloaded
             // or found at startup.
@@ -1039,7 +1041,7 @@ namespace Suporte
             grid_MinhaRede.SelectedIndex = -1;
         }
 
-        private void IncluirAvaliacaoDoAtendimento()
+        private bool IncluirAvaliacaoDoAtendimento()
         {
             // The call key is the phone and the technician nick joined by '&', then encrypted. The
             // same format is built in btnBuscar_Click and btnSairSemAvaliar_Click, so all three
@@ -1047,11 +1049,17 @@ namespace Suporte
             string chamado = Criptografa.Criptografar(txb_TelefoneRemoto.Text.Trim() + "&" + cbx_Suporte.Text.Trim(), true);
             bool avaliado = false;
             // A "Não" answer always sends 0 for both ratings, and the reason text replaces the
-            // observation text. Only this branch catches service errors. A failure in the "Sim"
-            // call propagates to Avaliacao_Click.
+            // observation text. A service error in either branch counts as not recorded.
             if (rbtnSim.Checked)
             {
-                avaliado = webServico.AvaliarChamado(chamado, true, cbxAvalApp.SelectedStar, cbxAvalTel.SelectedStar, txb_Desc.Text, txb_Obs.Text.Trim(), false);
+                try
+                {
+                    avaliado = webServico.AvaliarChamado(chamado, true, cbxAvalApp.SelectedStar, cbxAvalTel.SelectedStar, txb_Desc.Text, txb_Obs.Text.Trim(), false);
+                }
+                catch (Exception ex)
+                {
+                    LogExcecao.Registrar(ex);
+                }
             }
             else
             {
@@ -1067,9 +1075,10 @@ namespace Suporte
             if (!avaliado)
             {
                 MessageBox.Show("Ocorreu um erro inesperado ao registrar a avaliação," + Environment.NewLine + Environment.NewLine + "Por favor, tente novamente mais tarde.", "Suporte Valmelor", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
-                return;
+                return false;
             }
             EncerrarSuporte();
+            return true;
         }
         #endregion
 
@@ -1120,9 +1129,14 @@ namespace Suporte
                     return;
                 }
             }
-            IncluirAvaliacaoDoAtendimento();
-            // "Não" is the default button. Choosing to continue reopens the session and goes back
-            // through ValidarInfoOperador.
+            // A rating that was not recorded keeps the evaluation tab open for another try.
+            if (!IncluirAvaliacaoDoAtendimento())
+            {
+                return;
+            }
+            // "Não" is the default button. Choosing to continue reopens the session and connects
+            // again in the current mode: ValidarInfoOperador for UltraVNC, ConectarSuporteRemoto
+            // for the default mode.
             if (MessageBox.Show("Deseja realizar um novo atendimento remoto?", "Novo atendimento", MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2) == DialogResult.No)
             {
                 MessageBox.Show("Obrigado pela sua avaliação!" + Environment.NewLine + Environment.NewLine + "Grato por usar nosso suporte!", "Agradecimento", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
@@ -1135,7 +1149,14 @@ namespace Suporte
             tabTecnico.Enabled = true;
             tabOperador.Enabled = true;
             tabControlGeral.SelectedTab = tabTecnico;
-            ValidarInfoOperador();
+            if (postergados)
+            {
+                ValidarInfoOperador();
+            }
+            else
+            {
+                ConectarSuporteRemoto();
+            }
         }
 
         private void btnFinalizar_Click(object sender, EventArgs e)
