@@ -1050,27 +1050,20 @@ namespace Suporte
             bool avaliado = false;
             // A "Não" answer always sends 0 for both ratings, and the reason text replaces the
             // observation text. A service error in either branch counts as not recorded.
-            if (rbtnSim.Checked)
+            try
             {
-                try
+                if (rbtnSim.Checked)
                 {
                     avaliado = webServico.AvaliarChamado(chamado, true, cbxAvalApp.SelectedStar, cbxAvalTel.SelectedStar, txb_Desc.Text, txb_Obs.Text.Trim(), false);
                 }
-                catch (Exception ex)
-                {
-                    LogExcecao.Registrar(ex);
-                }
-            }
-            else
-            {
-                try
+                else
                 {
                     avaliado = webServico.AvaliarChamado(chamado, false, 0, 0, txb_Desc.Text, txb_MotivoNao.Text.Trim(), false);
                 }
-                catch (Exception ex)
-                {
-                    LogExcecao.Registrar(ex);
-                }
+            }
+            catch (Exception ex)
+            {
+                LogExcecao.Registrar(ex);
             }
             if (!avaliado)
             {
