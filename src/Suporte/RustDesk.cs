@@ -84,8 +84,7 @@ namespace Suporte
                         p.Kill();
 
                         // Aguarda por até 5000 ms (5 segundos) para a finalização
-                        bool terminado = p.WaitForExit(5000);
-
+                        p.WaitForExit(5000);
                     }
                     catch (InvalidOperationException ex)
                     {

@@ -363,8 +363,7 @@ namespace Suporte
             btnTecnico.Enabled = false;
             barraProgresso.Visible = true;
             barraProgresso.Value = 0;
-            string texto = string.IsNullOrEmpty(motivo) ? "Baixando UltraVNC..." : "Baixando UltraVNC (" + motivo + ")";
-            lblstatus.Text = texto;
+            lblstatus.Text = string.IsNullOrEmpty(motivo) ? "Baixando UltraVNC..." : "Baixando UltraVNC (" + motivo + ")";
             this.Refresh();
             gerenciadorUltraVNC.BaixarArquivo(new DownloadProgressChangedEventHandler(DownloadUltraVNC_Progresso), new AsyncCompletedEventHandler(DownloadUltraVNC_Concluido));
         }
@@ -621,7 +620,7 @@ namespace Suporte
         {
             DataSet ds = new DataSet();
             StringReader stringReader = new StringReader(xmlStr);
-            XmlReadMode XmlReadModeCarregou = ds.ReadXml(stringReader);
+            ds.ReadXml(stringReader);
             // Returns the first table of the XML. XML with no rows or elements gives no table, and
             // indexing [0] then throws.
             return ds.Tables[0];
@@ -644,7 +643,7 @@ namespace Suporte
             }
             // Valid codes are 1 to 65535 inclusive. Leading or trailing spaces are accepted
             // because the text is trimmed. Example: " 5900 " passes, "0" and "70000" fail.
-            if (idConexao < 1 || idConexao > 65535)
+            if (idConexao < 1 || idConexao > IPEndPoint.MaxPort)
             {
                 mensagemErro = "O código do técnico deve estar entre 1 e 65535.";
                 return false;
@@ -693,7 +692,7 @@ namespace Suporte
         {
             Confirmacao confirma = new Confirmacao();
 
-            DialogResult result = confirma.ShowDialog();
+            confirma.ShowDialog();
             confirma.Dispose();
 
             string parametro = "";
@@ -799,7 +798,7 @@ namespace Suporte
                 return false;
             }
             Confirmacao confirma = new Confirmacao();
-            DialogResult result = confirma.ShowDialog();
+            confirma.ShowDialog();
             confirma.Dispose();
 
             // Only existence is checked here. The hash was verified when the file was downloaded
@@ -1273,7 +1272,6 @@ namespace Suporte
         {
             lblstatus.Text = "Configurando servidor";
             this.Refresh();
-            string url;
             // A servidor.txt in the current directory overrides the remote configuration. Its
             // whole contents, trimmed, become the host.
             if (System.IO.File.Exists("servidor.txt"))
@@ -1319,8 +1317,7 @@ namespace Suporte
                     enderecoServidor = "203.0.113.10";
                 }
             }
-            url = "https://" + enderecoServidor + caminhoServico;
-            webServico.Url = url;
+            webServico.Url = "https://" + enderecoServidor + caminhoServico;
             this.Refresh();
             // This is the second RustDesk check after the one in FormSuporte_Load. If the first
             // download is still running, the IsDownloading test turns this into a status message
