@@ -17,12 +17,12 @@ namespace Suporte
     public class Suporte : Form
     {
         #region Variaveis Globais
-        private string[] Inicializador;
+        private string[] argumentosLinhaComando;
 
-        private int contadorSenha = 0;
-        private bool postergados = false;
+        private int contadorBuscasFalhas = 0;
+        private bool modoUltraVNC = false;
         private bool ehWindows64 = false;
-        private bool trocarIdentidade = false;
+        private bool trocandoAbaPeloCodigo = false;
         private bool rustDeskAusente = false;
 
         private Process processoValmelor;
@@ -139,7 +139,7 @@ namespace Suporte
             }
             // Creates both download managers up front, so the null checks in VerificarUltraVNC and
             // VerificarRustDesk only matter after FormClosing has cleared them.
-            IniciaStunnel();
+            CriarGerenciadoresDownload();
 
             ehWindows64 = Environment.Is64BitOperatingSystem;
 
@@ -147,7 +147,7 @@ namespace Suporte
             // check load here, and RustDesk is never downloaded (the return below).
             if (!ehWindows64)
             {
-                postergados = true;
+                modoUltraVNC = true;
                 MessageBox.Show("Por favor, entre em contato com o setor de Suporte.\r\nInstale o Suporte Valmelor versão 64 bits", "Nos diga seu problema!", MessageBoxButtons.OK, MessageBoxIcon.Information);
 
                 grid_MinhaRede.Visible = true;
@@ -158,18 +158,18 @@ namespace Suporte
                 CarregarUltraVNC();
             }
 
-            // postergados is true only on 32-bit here, so 64-bit starts in RustDesk mode.
-            if (!postergados)
+            // modoUltraVNC is true only on 32-bit here, so 64-bit starts in RustDesk mode.
+            if (!modoUltraVNC)
             {
-                RemoverTermoPostergado();
+                AtivarModoRustDesk();
             }
             else
             {
-                AdicionarTermoPostergado();
+                AtivarModoUltraVNC();
             }
             // The initial tab selection is made under the guard flag, so the SelectedIndexChanged
             // handler does not repeat the mode switch done just above.
-            trocarIdentidade = true;
+            trocandoAbaPeloCodigo = true;
             if (!ehWindows64)
             {
                 cbx_TabControl.SelectedIndex = 1;
@@ -178,7 +178,7 @@ namespace Suporte
             {
                 cbx_TabControl.SelectedIndex = 0;
             }
-            trocarIdentidade = false;
+            trocandoAbaPeloCodigo = false;
 
             if (!ehWindows64)
             {
@@ -204,7 +204,7 @@ namespace Suporte
 
         private void BtnTecnico_Click(object sender, EventArgs e)
         {
-            if (!postergados)
+            if (!modoUltraVNC)
             {
                 if (ConectarSuporteRemoto())
                 {
@@ -214,7 +214,7 @@ namespace Suporte
                 // to UltraVNC mode without starting a connection.
                 if (MessageBox.Show("Deseja acionar o Suporte de Teleatendimento?", "Nos diga seu problema!", MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
                 {
-                    postergados = true;
+                    modoUltraVNC = true;
                     grid_MinhaRede.Visible = true;
                     txb_CodigoTecnico.Visible = true;
                     labelTecnico.Visible = true;
@@ -232,7 +232,7 @@ namespace Suporte
 
         private void IniciarSuporte()
         {
-            if (postergados)
+            if (modoUltraVNC)
             {
                 // Both conditions are evaluated (non-short-circuit |). Either a list selection or
                 // a typed code is enough to continue to validation.
@@ -539,7 +539,7 @@ namespace Suporte
             gerenciadorRustDesk.BaixarArquivo(new DownloadProgressChangedEventHandler(DownloadRustDesk_Progresso), new AsyncCompletedEventHandler(DownloadRustDesk_Concluido));
         }
 
-        private void IniciaStunnel()
+        private void CriarGerenciadoresDownload()
         {
             gerenciadorRustDesk = new ZipDownloader(urlRustDesk, hashRustDesk, caminhoArquivoValmelor);
             gerenciadorUltraVNC = new ZipDownloader(urlUltraVNC, hashUltraVNC, arquivoZipUltraVNC);
@@ -783,7 +783,7 @@ namespace Suporte
             if (demoraEncerradoUltraVNC == null)
             {
                 demoraEncerradoUltraVNC = new System.Windows.Forms.Timer() { Interval = 2000 };
-                demoraEncerradoUltraVNC.Tick += new EventHandler(tickUltravncNow);
+                demoraEncerradoUltraVNC.Tick += new EventHandler(monitorarAtividadeUltraVNC);
             }
             demoraEncerradoUltraVNC.Start();
 
@@ -849,18 +849,18 @@ namespace Suporte
         {
             try
             {
-                bool estaAtivoChamado = RustDeskRodando();
-                bool estaAtivo2 = UltraVNCRodando();
+                bool rustDeskAtivo = RustDeskRodando();
+                bool ultraVNCAtivo = UltraVNCRodando();
 
                 // Se o suporte não está ativo, encerrar o contador
-                if (!estaAtivoChamado)
+                if (!rustDeskAtivo)
                 {
                     // The timer is stopped through sender, so this works for whichever timer
                     // instance raised the tick.
-                    System.Windows.Forms.Timer t1 = sender as System.Windows.Forms.Timer;
-                    if (t1 != null)
+                    System.Windows.Forms.Timer temporizador = sender as System.Windows.Forms.Timer;
+                    if (temporizador != null)
                     {
-                        t1.Stop();
+                        temporizador.Stop();
                     }
 
                     // Exibir formulário principal (evita frame null, etc...)
@@ -868,7 +868,7 @@ namespace Suporte
                     // The evaluation tab opens only when both tools have ended. If UltraVNC is
                     // still running, the status says the disconnect is partial and nothing else
                     // happens, because this timer is already stopped.
-                    if (!estaAtivo2)
+                    if (!ultraVNCAtivo)
                     {
                         tabControlGeral.SelectedTab = tabAvaliacao;
                         lblstatus.Text = "Desconectado aguardando avaliação do operador";
@@ -884,35 +884,35 @@ namespace Suporte
             catch (Exception ex)
             {
                 LogExcecao.Registrar(ex);
-                System.Windows.Forms.Timer t1 = sender as System.Windows.Forms.Timer;
-                if (t1 != null)
+                System.Windows.Forms.Timer temporizador = sender as System.Windows.Forms.Timer;
+                if (temporizador != null)
                 {
-                    t1.Stop();
+                    temporizador.Stop();
                 }
             }
         }
 
-        private void tickUltravncNow(object sender, EventArgs e)
+        private void monitorarAtividadeUltraVNC(object sender, EventArgs e)
         {
             try
             {
-                bool estaAtivo2 = UltraVNCRodando();
-                bool estaAtivo = RustDeskRodando();
+                bool ultraVNCAtivo = UltraVNCRodando();
+                bool rustDeskAtivo = RustDeskRodando();
 
                 // Se o viewer não está ativo, encerrar o contador
-                if (!estaAtivo2)
+                if (!ultraVNCAtivo)
                 {
-                    System.Windows.Forms.Timer t1 = sender as System.Windows.Forms.Timer;
-                    if (t1 != null)
+                    System.Windows.Forms.Timer temporizador = sender as System.Windows.Forms.Timer;
+                    if (temporizador != null)
                     {
-                        t1.Stop();
+                        temporizador.Stop();
                     }
 
                     // Exibir formulário principal (evita frame null, etc...)
                     this.BringToFront();
                     // Mirrors the RustDesk monitor: the evaluation opens only when RustDesk is
                     // also gone.
-                    if (!estaAtivo)
+                    if (!rustDeskAtivo)
                     {
                         tabControlGeral.SelectedTab = tabAvaliacao;
                         lblstatus.Text = "Desconectado aguardando avaliação do operador";
@@ -927,10 +927,10 @@ namespace Suporte
             catch (Exception ex)
             {
                 LogExcecao.Registrar(ex);
-                System.Windows.Forms.Timer t = sender as System.Windows.Forms.Timer;
-                if (t != null)
+                System.Windows.Forms.Timer temporizador = sender as System.Windows.Forms.Timer;
+                if (temporizador != null)
                 {
-                    t.Stop();
+                    temporizador.Stop();
                 }
             }
         }
@@ -1141,7 +1141,7 @@ namespace Suporte
             tabTecnico.Enabled = true;
             tabOperador.Enabled = true;
             tabControlGeral.SelectedTab = tabTecnico;
-            if (postergados)
+            if (modoUltraVNC)
             {
                 ValidarInfoOperador();
             }
@@ -1181,7 +1181,7 @@ namespace Suporte
             // Counts consecutive searches that found nothing. A success resets it to 0, and the
             // third failure in a row (counter 3, > 2) closes the form. An empty phone or nick also
             // increments it before returning.
-            contadorSenha++;
+            contadorBuscasFalhas++;
             string telefone = txb_TelefoneRemoto.Text?.Trim() ?? string.Empty;
             string nick = cbx_Suporte.Text?.Trim() ?? string.Empty;
             if (string.IsNullOrEmpty(telefone) || string.IsNullOrEmpty(nick))
@@ -1230,7 +1230,7 @@ namespace Suporte
                     txb_Resumo.DataBindings.Add("Text", bs, "Resumo");
                     btnFinalizar.Enabled = true;
                     lblstatus.Text = "";
-                    contadorSenha = 0;
+                    contadorBuscasFalhas = 0;
                     return;
                 }
             }
@@ -1238,7 +1238,7 @@ namespace Suporte
             btnFinalizar.Enabled = false;
             MessageBox.Show("Chamado não encontrado. Verifique o telefone e o técnico informados.", "Problema identificado", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
             lblstatus.Text = "Chamado não encontrado. Verifique o telefone e o técnico informados.";
-            if (contadorSenha > 2)
+            if (contadorBuscasFalhas > 2)
             {
                 MessageBox.Show("Erro ao abrir chamado! Caso persista entre em contato com o Suporte Valmelor." + Environment.NewLine + Environment.NewLine + "Grato por usar nosso suporte!", "Problema identificado", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
                 Close();
@@ -1256,12 +1256,12 @@ namespace Suporte
             // the remote address and before any web service call uses the URL.
             ConfigurarServidor();
             AdicionarRegraFirewall();
-            Inicializador = Environment.GetCommandLineArgs();
+            argumentosLinhaComando = Environment.GetCommandLineArgs();
             // Element 0 is the executable path, so exactly one extra argument is treated as the
             // open call's identifier. Two or more extra arguments skip the lookup.
-            if (Inicializador.Length == 2)
+            if (argumentosLinhaComando.Length == 2)
             {
-                CarregarChamadoAberto(Inicializador[1]);
+                CarregarChamadoAberto(argumentosLinhaComando[1]);
             }
             lblstatus.Text = "";
             tabAvaliacao.Enabled = false;
@@ -1424,29 +1424,29 @@ namespace Suporte
 
         private void cbx_TabControl_SelectedIndexChanged(object sender, EventArgs e)
         {
-            // Code that changes cbx_TabControl.SelectedIndex itself sets trocarIdentidade around
+            // Code that changes cbx_TabControl.SelectedIndex itself sets trocandoAbaPeloCodigo around
             // the change, and this guard makes the handler ignore it. Without the guard, a
-            // programmatic switch would run AdicionarTermoPostergado or RemoverTermoPostergado
+            // programmatic switch would run AtivarModoUltraVNC or AtivarModoRustDesk
             // again, and those methods set the index themselves.
-            if (trocarIdentidade) return;
+            if (trocandoAbaPeloCodigo) return;
             // A 32-bit system cannot use tab 0. The index is forced back to 1 under the guard
             // flag, so this handler does not fire a second time for that correction.
             if (!ehWindows64 && cbx_TabControl.SelectedIndex == 0)
             {
                 MessageBox.Show("Este Sistema Operacional não suporta o aplicativo de suporte, utilize o UltraVNC", "Atenção", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
-                trocarIdentidade = true;
+                trocandoAbaPeloCodigo = true;
                 cbx_TabControl.SelectedIndex = 1;
-                trocarIdentidade = false;
+                trocandoAbaPeloCodigo = false;
                 return;
             }
             if (cbx_TabControl.SelectedIndex == 0)
             {
                 // On tab 0 while still in UltraVNC mode, the mode switch does the work, and
-                // RemoverTermoPostergado runs VerificarRustDesk itself. The direct check below
+                // AtivarModoRustDesk runs VerificarRustDesk itself. The direct check below
                 // only runs when the mode was already RustDesk.
-                if (postergados)
+                if (modoUltraVNC)
                 {
-                    RemoverTermoPostergado();
+                    AtivarModoRustDesk();
                     return;
                 }
                 VerificarRustDesk(true);
@@ -1455,21 +1455,21 @@ namespace Suporte
 
             if (cbx_TabControl.SelectedIndex == 1)
             {
-                // Tab 1 in the other direction: AdicionarTermoPostergado already calls
+                // Tab 1 in the other direction: AtivarModoUltraVNC already calls
                 // VerificarUltraVNC, so the direct check runs only when UltraVNC mode was already
                 // active.
-                if (!postergados)
+                if (!modoUltraVNC)
                 {
-                    AdicionarTermoPostergado();
+                    AtivarModoUltraVNC();
                     return;
                 }
                 VerificarUltraVNC(true);
             }
         }
 
-        private void AdicionarTermoPostergado()
+        private void AtivarModoUltraVNC()
         {
-            postergados = true;
+            modoUltraVNC = true;
             carregarListadeTecnicos();
             VerificarUltraVNC(true);
             grid_MinhaRede.Visible = true;
@@ -1482,20 +1482,20 @@ namespace Suporte
             btnAdministrador.Location = new System.Drawing.Point(340, 330);
             btnAdministrador.Size = new System.Drawing.Size(150, 40);
             tabControlGeral.SelectedTab = tabOperador;
-            trocarIdentidade = true;
+            trocandoAbaPeloCodigo = true;
             cbx_TabControl.SelectedIndex = 1;
-            trocarIdentidade = false;
+            trocandoAbaPeloCodigo = false;
             lblstatus.Text = "Modo UltraVNC selecionado";
         }
 
-        private void RemoverTermoPostergado()
+        private void AtivarModoRustDesk()
         {
             if (!ehWindows64)
             {
                 MessageBox.Show("Este Sistema Operacional não suporta o aplicativo de suporte, utilize o UltraVNC", "Atenção", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                 return;
             }
-            postergados = false;
+            modoUltraVNC = false;
             grid_MinhaRede.Visible = false;
             txb_CodigoTecnico.Visible = false;
             labelTecnico.Visible = false;
@@ -1505,9 +1505,9 @@ namespace Suporte
             btnAdministrador.Location = new System.Drawing.Point(190, 360);
             btnAdministrador.Size = new System.Drawing.Size(150, 40);
             tabControlGeral.SelectedTab = tabOperador;
-            trocarIdentidade = true;
+            trocandoAbaPeloCodigo = true;
             cbx_TabControl.SelectedIndex = 0;
-            trocarIdentidade = false;
+            trocandoAbaPeloCodigo = false;
             VerificarRustDesk(true);
             lblstatus.Text = "Modo de suporte padrão selecionado";
         }
@@ -1519,7 +1519,7 @@ namespace Suporte
             try
             {
                 // The configured process name and the usual RustDesk process names are all ended,
-                // because any of them counts as a running session in RustDesk_Rodando.
+                // because any of them counts as a running session in RustDeskRodando.
                 RustDesk.FinalizarProcesso(processoRustDesk);
                 RustDesk.FinalizarProcesso("RustDesk");
                 RustDesk.FinalizarProcesso("rustdesk_service");
