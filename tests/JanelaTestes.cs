@@ -94,7 +94,7 @@ namespace Suporte.Tests
         [Fact]
         public void ListaDeTecnicosDoServicoOuDoCsvEmbutido()
         {
-            ListBox lista = Controle<ListBox>(janela, "grid_MinhaRede");
+            ListBox lista = Controle<ListBox>(janela, "lbx_Tecnicos");
             Chamar(janela, "carregarListadeTecnicos");
             Assert.Equal(4, lista.Items.Count);
 
@@ -192,7 +192,7 @@ namespace Suporte.Tests
                 // Sem código digitado vale o Codigo do técnico escolhido na lista
                 Controle<TextBox>(janela, "txb_CodigoTecnico").Text = "";
                 Chamar(janela, "carregarListadeTecnicos");
-                Controle<ListBox>(janela, "grid_MinhaRede").SelectedIndex = 1;
+                Controle<ListBox>(janela, "lbx_Tecnicos").SelectedIndex = 1;
                 Assert.True((bool)Chamar(janela, "ValidarInfoOperador"));
                 Assert.True(Esperar(() => RustDesk.ProcessoEstaRodando("winvnc")));
                 Assert.Contains("argumentos=-connect localhost::5902 -run pasta=" + pasta, File.ReadAllText(Path.Combine(pasta, "winvnc.log")));

@@ -70,7 +70,7 @@ namespace Suporte
         private System.Windows.Forms.ToolTip toolTip1;
         private RatingControls.StarRatingControl cbxAvalApp;
         private RatingControls.StarRatingControl cbxAvalTel;
-        private System.Windows.Forms.ListBox grid_MinhaRede;
+        private System.Windows.Forms.ListBox lbx_Tecnicos;
         private System.Windows.Forms.Button btnFinalizar;
         private System.Windows.Forms.TextBox txb_Descricao;
         private System.Windows.Forms.ComboBox cbx_Suporte;
@@ -150,7 +150,7 @@ namespace Suporte
                 modoUltraVNC = true;
                 MessageBox.Show("Por favor, entre em contato com o setor de Suporte.\r\nInstale o Suporte Valmelor versão 64 bits", "Nos diga seu problema!", MessageBoxButtons.OK, MessageBoxIcon.Information);
 
-                grid_MinhaRede.Visible = true;
+                lbx_Tecnicos.Visible = true;
                 txb_CodigoTecnico.Visible = true;
                 labelTecnico.Visible = true;
                 btnAdministrador.Visible = true;
@@ -215,7 +215,7 @@ namespace Suporte
                 if (MessageBox.Show("Deseja acionar o Suporte de Teleatendimento?", "Nos diga seu problema!", MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
                 {
                     modoUltraVNC = true;
-                    grid_MinhaRede.Visible = true;
+                    lbx_Tecnicos.Visible = true;
                     txb_CodigoTecnico.Visible = true;
                     labelTecnico.Visible = true;
                     tabControlGeral.SelectedTab = tabOperador;
@@ -236,7 +236,7 @@ namespace Suporte
             {
                 // Both conditions are evaluated (non-short-circuit |). Either a list selection or
                 // a typed code is enough to continue to validation.
-                if (grid_MinhaRede.SelectedIndices.Count > 0 | !string.IsNullOrEmpty(txb_CodigoTecnico.Text.Trim()))
+                if (lbx_Tecnicos.SelectedIndices.Count > 0 | !string.IsNullOrEmpty(txb_CodigoTecnico.Text.Trim()))
                 {
                     if (ValidarInfoOperador())
                     {
@@ -701,7 +701,7 @@ namespace Suporte
             {
                 // With no typed code, the selected list item's Codigo column (ValueMember) is
                 // used. A typed code always takes precedence over the list selection.
-                parametro = Convert.ToString(grid_MinhaRede.SelectedValue);
+                parametro = Convert.ToString(lbx_Tecnicos.SelectedValue);
             }
             else
             {
@@ -1034,10 +1034,10 @@ namespace Suporte
             // Sorted by Nome. The selection is cleared so the user must pick a technician or type
             // a code explicitly.
             DataView dv = new DataView(dt) { Sort = "Nome ASC" };
-            grid_MinhaRede.DataSource = dv;
-            grid_MinhaRede.DisplayMember = "Nome";
-            grid_MinhaRede.ValueMember = "Codigo";
-            grid_MinhaRede.SelectedIndex = -1;
+            lbx_Tecnicos.DataSource = dv;
+            lbx_Tecnicos.DisplayMember = "Nome";
+            lbx_Tecnicos.ValueMember = "Codigo";
+            lbx_Tecnicos.SelectedIndex = -1;
         }
 
         private bool IncluirAvaliacaoDoAtendimento()
@@ -1325,7 +1325,7 @@ namespace Suporte
             CarregarRustDesk();
         }
 
-        void TFecharToolStripMenuItemClick(object sender, EventArgs e)
+        void btnFechar_Click(object sender, EventArgs e)
         {
             if (MessageBox.Show("Deseja fechar o Suporte Remoto Valmelor?" + Environment.NewLine + Environment.NewLine + "Caso deseje apenas fechar essa tela minimize ao invés de fechar." + Environment.NewLine + Environment.NewLine + "Ao fechar, a conexão remota será encerrada.", "Encerrar atendimento", MessageBoxButtons.YesNo, MessageBoxIcon.Question, MessageBoxDefaultButton.Button2) == DialogResult.No)
             {
@@ -1342,7 +1342,7 @@ namespace Suporte
             txb_Desc.Text = txb_Resumo.Text;
         }
 
-        private void consultaGrid_DoubleClick(object sender, EventArgs e)
+        private void lbx_Tecnicos_DoubleClick(object sender, EventArgs e)
         {
             if (ValidarInfoOperador())
             {
@@ -1472,7 +1472,7 @@ namespace Suporte
             modoUltraVNC = true;
             carregarListadeTecnicos();
             VerificarUltraVNC(true);
-            grid_MinhaRede.Visible = true;
+            lbx_Tecnicos.Visible = true;
             txb_CodigoTecnico.Visible = true;
             labelTecnico.Visible = true;
             // The elevation button is only offered to a user who is not already an administrator.
@@ -1496,7 +1496,7 @@ namespace Suporte
                 return;
             }
             modoUltraVNC = false;
-            grid_MinhaRede.Visible = false;
+            lbx_Tecnicos.Visible = false;
             txb_CodigoTecnico.Visible = false;
             labelTecnico.Visible = false;
             btnAdministrador.Visible = !EhAdministrador();
@@ -1782,7 +1782,7 @@ namespace Suporte
             this.btnTecnico = new System.Windows.Forms.Button();
             this.labelTecnico = new System.Windows.Forms.Label();
             this.txb_CodigoTecnico = new System.Windows.Forms.TextBox();
-            this.grid_MinhaRede = new System.Windows.Forms.ListBox();
+            this.lbx_Tecnicos = new System.Windows.Forms.ListBox();
             this.lblInstrucoes = new System.Windows.Forms.Label();
             this.tabTecnico = new System.Windows.Forms.TabPage();
             this.btnFechar = new System.Windows.Forms.Button();
@@ -1907,7 +1907,7 @@ namespace Suporte
             this.tabOperador.Controls.Add(this.btnTecnico);
             this.tabOperador.Controls.Add(this.labelTecnico);
             this.tabOperador.Controls.Add(this.txb_CodigoTecnico);
-            this.tabOperador.Controls.Add(this.grid_MinhaRede);
+            this.tabOperador.Controls.Add(this.lbx_Tecnicos);
             this.tabOperador.Controls.Add(this.lblInstrucoes);
             this.tabOperador.Location = new System.Drawing.Point(4, 26);
             this.tabOperador.Name = "tabOperador";
@@ -1950,17 +1950,17 @@ namespace Suporte
             this.txb_CodigoTecnico.TabIndex = 3;
             this.toolTip1.SetToolTip(this.txb_CodigoTecnico, "Digite o código informado pelo técnico");
             // 
-            // grid_MinhaRede
+            // lbx_Tecnicos
             // 
-            this.grid_MinhaRede.Font = new System.Drawing.Font("Segoe UI", 11.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
-            this.grid_MinhaRede.FormattingEnabled = true;
-            this.grid_MinhaRede.ItemHeight = 20;
-            this.grid_MinhaRede.Location = new System.Drawing.Point(6, 282);
-            this.grid_MinhaRede.Name = "grid_MinhaRede";
-            this.grid_MinhaRede.Size = new System.Drawing.Size(320, 244);
-            this.grid_MinhaRede.TabIndex = 1;
-            this.toolTip1.SetToolTip(this.grid_MinhaRede, "Selecione o técnico responsável pelo atendimento");
-            this.grid_MinhaRede.DoubleClick += new System.EventHandler(this.consultaGrid_DoubleClick);
+            this.lbx_Tecnicos.Font = new System.Drawing.Font("Segoe UI", 11.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((byte)(0)));
+            this.lbx_Tecnicos.FormattingEnabled = true;
+            this.lbx_Tecnicos.ItemHeight = 20;
+            this.lbx_Tecnicos.Location = new System.Drawing.Point(6, 282);
+            this.lbx_Tecnicos.Name = "lbx_Tecnicos";
+            this.lbx_Tecnicos.Size = new System.Drawing.Size(320, 244);
+            this.lbx_Tecnicos.TabIndex = 1;
+            this.toolTip1.SetToolTip(this.lbx_Tecnicos, "Selecione o técnico responsável pelo atendimento");
+            this.lbx_Tecnicos.DoubleClick += new System.EventHandler(this.lbx_Tecnicos_DoubleClick);
             // 
             // lblInstrucoes
             // 
@@ -2009,7 +2009,7 @@ namespace Suporte
             this.btnFechar.Text = "Fechar Suporte";
             this.toolTip1.SetToolTip(this.btnFechar, "Encerra a conexão remota e fecha o Suporte");
             this.btnFechar.UseVisualStyleBackColor = false;
-            this.btnFechar.Click += new System.EventHandler(this.TFecharToolStripMenuItemClick);
+            this.btnFechar.Click += new System.EventHandler(this.btnFechar_Click);
             // 
             // lblAviso
             // 
